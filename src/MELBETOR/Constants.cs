@@ -7,7 +7,7 @@ namespace MELBETOR
         /// Method names below are appended to ServiceURL by Utilities.GetJsonData, so this must
         /// keep its trailing slash.
         /// </summary>
-        public const string ServiceURL = "https://app.sample-org.example/DB_MELBETOR_Json.svc/";
+        public static readonly string ServiceURL = System.Environment.GetEnvironmentVariable("MELBETOR_SERVICE_URL") ?? "https://app.sample-org.example/DB_MELBETOR_Json.svc/";
         public const string MainURL = "https://sample-org.example/app.aspx";
         /// <summary>
         /// Base page for content details; the menu URLs below reuse it with pg and type query

@@ -22,8 +22,8 @@ using Android.Content;
 namespace MELBETOR
 {
     /// <summary>
-    /// Launcher screen. Only the news and settings buttons are wired up; Btnphotoview_Click and
-    /// Btnmenu_Click are never attached.
+    /// Launcher screen. Only the news, settings and menu buttons are wired up; Btnphotoview_Click
+    /// is never attached.
     /// </summary>
     [Activity(Theme = "@style/AppTheme.NoActionBar", ScreenOrientation = ScreenOrientation.Portrait, MainLauncher = true)]
     public class MainActivity : AppCompatActivity
@@ -82,6 +82,9 @@ namespace MELBETOR
             // The settings button is wired to a handler named Btnmagazine_Click that opens the
             // settings activity.
             btnsettings.Click += Btnmagazine_Click;
+
+            btnmenu = FindViewById<ImageButton>(Resource.Id.btnmenu);
+            btnmenu.Click += Btnmenu_Click;
         }
 
         private void Btnphotoview_Click(object sender, System.EventArgs e)

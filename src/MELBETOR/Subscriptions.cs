@@ -58,8 +58,8 @@ namespace MELBETOR
                 // GetChildAt returns only the rows currently laid out on screen, while Count
                 // covers every adapter item, so with a list longer than the screen GetChildAt can
                 // return null for rows scrolled out of view.
-                Switch x = listView.GetChildAt(i).FindViewById<Switch>(Resource.Id.sb);
-                TextView txtManux = listView.GetChildAt(i).FindViewById<TextView>(Resource.Id.tvID);
+                Switch x = listView.GetChildAt(i).FindViewById<Switch>(Resource.Id.switch1);
+                TextView txtManux = listView.GetChildAt(i).FindViewById<TextView>(Resource.Id.txtChannelItemTemplateNewsId);
                 if (x.Checked)
                 {
                     if (string.IsNullOrEmpty(aStr))

@@ -101,7 +101,7 @@ namespace MELBETOR
             }
 
 
-            var otpEmail = ap.getAccessKey("OTP");
+            var otpEmail = ap.getAccessKey("OTPEMAIL");
             if (!string.IsNullOrEmpty(otpEmail))
             {
                 loginlayout.Visibility = ViewStates.Gone;
