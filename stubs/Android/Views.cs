@@ -46,7 +46,6 @@ namespace Android.Views
         public ViewGroup(Context context) : base(context) { }
 
         public List<View> Children { get; } = new List<View>();
-        public int ChildCount => Children.Count;
 
         public void AddView(View child) => Children.Add(child);
 
