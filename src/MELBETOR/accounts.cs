@@ -364,6 +364,7 @@ namespace MELBETOR
                             }
                             else
                             {
+                                ap.saveAccessKey("OTPEMAIL", "");
                                 etloginPassword.Text = string.Empty;
                                 loginlayout.Visibility = ViewStates.Visible;
                                 RegisterLayout.Visibility = ViewStates.Gone;

@@ -246,6 +246,12 @@ namespace MELBETOR.Tests
 
             SignIn(email, "newsecret1");
             Assert.Equal(email, Pref("UEMAIL"));
+
+            Top.Finish();
+            Tap(Resource.Id.tvaccounts);
+            Assert.True(Shown(Resource.Id.RegisterLayout));
+            Assert.Equal("تسجيل الخروج", View<Button>(Resource.Id.btnSignin).Text);
+            Assert.False(Shown(Resource.Id.OTPLayout));
         }
 
         [Fact]
