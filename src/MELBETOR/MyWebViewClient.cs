@@ -39,9 +39,8 @@ namespace MELBETOR
 
             if (url.Contains("login.aspx"))
             {
-                // Adds a query string with "?" even when the URL already has one, so a login URL
-                // that has parameters ends up with two.
-                url = url + "?DeviceID=" + DeviceID + "&PType=And";
+                // Joins the URL's own query string with "&", or starts one with "?".
+                url = url + (url.Contains("?") ? "&" : "?") + "DeviceID=" + DeviceID + "&PType=And";
             }
             else if (url.StartsWith("mailto:"))
             {
@@ -67,8 +66,9 @@ namespace MELBETOR
         {
             string message = "جاري التحميل يرجى الانتظار";
 
-            // A new dialog opens on every page start; if a redirect starts a second load first,
-            // the earlier dialog reference is overwritten.
+            // A new dialog opens on every page start; one still open from a load that a redirect
+            // cut short is dismissed first.
+            progressDialog?.Dismiss();
             progressDialog = ProgressDialog.Show(view.Context, "", message, true);
 
             progressDialog.SetProgressStyle(ProgressDialogStyle.Spinner);

@@ -9,7 +9,7 @@ namespace MELBETOR
 {
 
     /// <summary>
-    /// Lists topics with a switch per row; switch changes are not handled in this adapter.
+    /// Lists topics with a switch per row; a switch change is kept in its topic's IS_SUBSCRIBED.
     /// </summary>
     public class SubscriptionAdapter : BaseAdapter<News>
     {
@@ -42,7 +42,12 @@ namespace MELBETOR
             // Recycled rows are reused, so every field, including the switch state, must be set on
             // each call.
             if (view == null) // no view to re-use, create new
+            {
                 view = context.LayoutInflater.Inflate(Resource.Layout.ChannelItemTemplate, null);
+                TextView newsId = view.FindViewById<TextView>(Resource.Id.txtChannelItemTemplateNewsId);
+                view.FindViewById<Android.Widget.Switch>(Resource.Id.switch1).CheckedChange += (sender, e) =>
+                    items.Find(x => x.ID == newsId.Text).IS_SUBSCRIBED = e.IsChecked ? "Y" : "N";
+            }
             view.FindViewById<TextView>(Resource.Id.txtChannelItemTemplateTitleArb).Text = item.NEWS_ARB;
             view.FindViewById<TextView>(Resource.Id.txtChannelItemTemplateNewsId).Text = item.ID;
             view.FindViewById<TextView>(Resource.Id.txtChannelItemTemplateTitleEng).Text = item.NEWS_ENG;

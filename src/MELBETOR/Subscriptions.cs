@@ -22,7 +22,7 @@ namespace MELBETOR
         private ListView listView;
 
         //list of topics
-        private List<News> oNews;
+        private List<News> oNews = new List<News>();
 
         //submit button
         private TextView tvsubmitsubscription;
@@ -53,24 +53,21 @@ namespace MELBETOR
 
             //looping through all selected topics
             //building string array
-            for (int i = 0; i < listView.Count; i++)
+            // The topics are read, not the rows: a list shows only the rows that fit on screen,
+            // and the adapter keeps each switch's state in its topic.
+            for (int i = 0; i < oNews.Count; i++)
             {
-                // GetChildAt returns only the rows currently laid out on screen, while Count
-                // covers every adapter item, so with a list longer than the screen GetChildAt can
-                // return null for rows scrolled out of view.
-                Switch x = listView.GetChildAt(i).FindViewById<Switch>(Resource.Id.switch1);
-                TextView txtManux = listView.GetChildAt(i).FindViewById<TextView>(Resource.Id.txtChannelItemTemplateNewsId);
-                if (x.Checked)
+                if (oNews[i].IS_SUBSCRIBED == "Y")
                 {
                     if (string.IsNullOrEmpty(aStr))
                     {
-                        aStr = txtManux.Text;
+                        aStr = oNews[i].ID;
                     }
                     else
                     {
                         // Selected IDs are sent as one comma-separated string, e.g. IDs 3, 7 and 9
                         // give "3,7,9".
-                        aStr += "," + txtManux.Text;
+                        aStr += "," + oNews[i].ID;
                     }
                 }
             }
@@ -261,9 +258,6 @@ namespace MELBETOR
 
 
 
-                // The list view is looked up only when topics were returned, so listView stays
-                // null if the request failed or came back empty, and a later submit would fail on
-                // listView.Count.
                 listView = FindViewById<ListView>(Resource.Id.listView);
 
                 mSubscriptionAdapter = new SubscriptionAdapter(this, oNews);

@@ -16,7 +16,7 @@ namespace MELBETOR
     [Activity(Theme = "@style/AppTheme.NoActionBar", ScreenOrientation = ScreenOrientation.Portrait)]
     public class accounts : Activity
     {
-        List<Country> oCountries;
+        List<Country> oCountries = new List<Country>();
         AppPreferences ap = new AppPreferences(Android.App.Application.Context);
         Button btnlogin, btncancel, btnRegister, btnSignin, btnchangepassword, btnChangePasswordSubmit, btnCancelChangePassword, btnVerifyOTP, btnVerifyOTPCancel;
         LinearLayout RegisterLayout, loginlayout, ChangePasswordLayout, OTPLayout;
@@ -395,7 +395,7 @@ namespace MELBETOR
             etloginPassword.Text = string.Empty;
             loginlayout.Visibility = ViewStates.Gone;
             RegisterLayout.Visibility = ViewStates.Visible;
-            tvDeleteAccount.Visibility = ViewStates.Gone;
+            tvDeleteAccount.Visibility = string.IsNullOrEmpty(ap.getAccessKey("UID")) ? ViewStates.Gone : ViewStates.Visible;
         }
 
         private void Btnlogin_Click(object sender, EventArgs e)
@@ -513,7 +513,7 @@ namespace MELBETOR
                 ap.saveAccessKey("UID", null);
                 ap.saveAccessKey("UEMAIL", null);
                 ap.saveAccessKey("UNAME", null);
-                ap.saveAccessKey("COUNTRYNAME", null);
+                ap.saveAccessKey("COUNTRYID", null);
                 etEmail.Text = string.Empty;
                 etName.Text = string.Empty;
                 etPassword.Text = string.Empty;
@@ -531,7 +531,7 @@ namespace MELBETOR
             {
                 loginlayout.Visibility = ViewStates.Visible;
                 RegisterLayout.Visibility = ViewStates.Gone;
-                tvDeleteAccount.Visibility = ViewStates.Visible;
+                tvDeleteAccount.Visibility = ViewStates.Gone;
             }
         }
 
@@ -587,9 +587,9 @@ namespace MELBETOR
                 return;
             }
 
-            string countryname = spinner.SelectedItem.ToString();
+            string countryname = spinner.SelectedItem?.ToString();
             var country = oCountries.Find(x => x.COUNTRY_ARB == countryname);
-            objUser.COUNTRY_ID = (country.ID).ToString();
+            objUser.COUNTRY_ID = country?.ID;
             objUser.DEVICE_ID = ap.getAccessKey("DeviceID");
             objUser.NAME = etName.Text;
             objUser.EMAIL = etEmail.Text;
@@ -661,6 +661,7 @@ namespace MELBETOR
             {
                 string err = ee.Message;
             }
+            spinner = FindViewById<Spinner>(Resource.Id.spinner);
             if (!string.IsNullOrEmpty(countryjson))
             {
                 oCountries = new List<Country>();
@@ -697,7 +698,6 @@ namespace MELBETOR
 
                 ArrayAdapter<string> adapter = new ArrayAdapter<string>(this, Resource.Layout.spinner_item, countryname);
                 adapter.SetDropDownViewResource(Resource.Layout.spinner_item);
-                spinner = FindViewById<Spinner>(Resource.Id.spinner);
                 spinner.Adapter = adapter;
             }
         }

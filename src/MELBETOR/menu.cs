@@ -51,6 +51,7 @@ namespace MELBETOR
         private void Btnphotoview_Click(object sender, System.EventArgs e)
         {
             Intent intent = new Intent(this, typeof(newsdetail));
+            intent.PutExtra("url", Constants.PhotoVideosURL);
             StartActivity(intent);
         }
 

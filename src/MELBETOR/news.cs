@@ -143,9 +143,8 @@ namespace MELBETOR
             // attached only after it is assigned.
             ContentDetail oContentDetail = oContentDetails[e.Position];
             Intent mIntent = new Intent(this, typeof(newsdetail));
-            // CONTENT_ID and CATEGORY_NAME_ARB are appended without URL encoding, so spaces or "&"
-            // in the name change the query string.
-            string URL = "https://news-portal.example/app-content.aspx?pg=post-news&pid=" + oContentDetail.CONTENT_ID + "&title=" + oContentDetail.CATEGORY_NAME_ARB;
+            // The category name is URL-encoded, so spaces, "&" or "#" in it stay in the title.
+            string URL = "https://news-portal.example/app-content.aspx?pg=post-news&pid=" + oContentDetail.CONTENT_ID + "&title=" + System.Net.WebUtility.UrlEncode(oContentDetail.CATEGORY_NAME_ARB);
             mIntent.PutExtra("url", URL);
             StartActivity(mIntent);
         }

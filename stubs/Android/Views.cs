@@ -131,11 +131,36 @@ namespace Android.Widget
         public ImageButton(Context context) : base(context) { }
     }
 
-    public class Switch : Button
+    public class CompoundButton : Button
+    {
+        bool isChecked;
+
+        public CompoundButton(Context context) : base(context) { }
+
+        public event EventHandler<CheckedChangeEventArgs> CheckedChange;
+
+        public bool Checked
+        {
+            get => isChecked;
+            set
+            {
+                if (isChecked == value) return;
+                isChecked = value;
+                CheckedChange?.Invoke(this, new CheckedChangeEventArgs(value));
+            }
+        }
+
+        public class CheckedChangeEventArgs : EventArgs
+        {
+            public CheckedChangeEventArgs(bool isChecked) => IsChecked = isChecked;
+
+            public bool IsChecked { get; }
+        }
+    }
+
+    public class Switch : CompoundButton
     {
         public Switch(Context context) : base(context) { }
-
-        public bool Checked { get; set; }
 
         public override bool PerformClick()
         {

@@ -50,6 +50,8 @@ namespace MELBETOR.Tests
 
             webView.FollowLink("https://sample-org.example/login.aspx");
             Assert.Equal("https://sample-org.example/login.aspx?DeviceID=device-7&PType=And", webView.Url);
+            webView.FollowLink("https://sample-org.example/login.aspx?lang=ar");
+            Assert.Equal("https://sample-org.example/login.aspx?lang=ar&DeviceID=device-7&PType=And", webView.Url);
 
             webView.FollowLink("https://sample-org.example/about.aspx");
             Assert.Equal("https://sample-org.example/about.aspx", webView.Url);
@@ -102,7 +104,7 @@ namespace MELBETOR.Tests
 
             list.PerformItemClick(rows[1], 1, 1);
             Assert.IsType<newsdetail>(Top);
-            Assert.Equal("https://news-portal.example/app-content.aspx?pg=post-news&pid=12&title=أخبار", Top.Intent.GetStringExtra("url"));
+            Assert.Equal("https://news-portal.example/app-content.aspx?pg=post-news&pid=12&title=%D8%A3%D8%AE%D8%A8%D8%A7%D8%B1", Top.Intent.GetStringExtra("url"));
             Top.Finish();
             AssertOpens(Resource.Id.btnmain, typeof(MainActivity));
             AssertOpens(Resource.Id.btnsettings, typeof(settings));
@@ -179,6 +181,16 @@ namespace MELBETOR.Tests
             Assert.Equal("Sara Ali", stored.NAME);
             Assert.Equal("3", stored.COUNTRY_ID);
             Assert.Equal("3", Pref("COUNTRYID"));
+
+            // With no countries to be had, the profile still opens, and saving it shows nothing.
+            Top.Finish();
+            WithoutService(() =>
+            {
+                Tap(Resource.Id.tvaccounts);
+                Assert.Equal("Sara Ali", View<EditText>(Resource.Id.etName).Text);
+                Tap(Resource.Id.btnRegister);
+                Assert.Equal(2, Toast.Shown.Count);
+            });
         }
 
         [Fact]
@@ -303,6 +315,15 @@ namespace MELBETOR.Tests
             Top.Finish();
             Tap(Resource.Id.tvnotification);
             Assert.Equal(new[] { true, false, true }, new[] { Row(0).Checked, Row(1).Checked, Row(2).Checked });
+
+            // With no topics to be had, saving sends nothing.
+            Top.Finish();
+            WithoutService(() =>
+            {
+                Tap(Resource.Id.tvnotification);
+                Tap(Resource.Id.tvsubmitsubscription);
+                Assert.Equal(2, Toast.Shown.Count);
+            });
         }
 
         [Fact]
@@ -314,7 +335,9 @@ namespace MELBETOR.Tests
             AssertOpens(Resource.Id.btnmain, typeof(MainActivity));
             AssertOpens(Resource.Id.btnnews, typeof(news));
             AssertOpens(Resource.Id.btnmenu, typeof(menu));
-            AssertOpens(Resource.Id.btnphotoview, typeof(newsdetail));
+            Tap(Resource.Id.btnphotoview);
+            Assert.IsType<newsdetail>(Top);
+            Assert.Equal(Constants.PhotoVideosURL, View<WebView>(Resource.Id.webView).Url);
         }
 
         [Fact]
@@ -325,7 +348,9 @@ namespace MELBETOR.Tests
             AssertOpens(Resource.Id.btnmain, typeof(MainActivity));
             AssertOpens(Resource.Id.btnnews, typeof(news));
             AssertOpens(Resource.Id.btnmagazine, typeof(magazine));
-            AssertOpens(Resource.Id.btnphotoview, typeof(newsdetail));
+            Tap(Resource.Id.btnphotoview);
+            Assert.IsType<newsdetail>(Top);
+            Assert.Equal(Constants.PhotoVideosURL, View<WebView>(Resource.Id.webView).Url);
         }
     }
 }

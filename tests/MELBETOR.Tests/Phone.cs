@@ -25,6 +25,8 @@ namespace MELBETOR.Tests
     public abstract class Phone
     {
         static readonly StringWriter mail = new StringWriter();
+        static readonly string prefix;
+        static WebService service;
 
         static Phone()
         {
@@ -32,8 +34,9 @@ namespace MELBETOR.Tests
             socket.Start();
             int port = ((IPEndPoint)socket.LocalEndpoint).Port;
             socket.Stop();
-            var prefix = "http://127.0.0.1:" + port + "/DB_MELBETOR_Json.svc/";
-            new WebService(prefix, mail).Start();
+            prefix = "http://127.0.0.1:" + port + "/DB_MELBETOR_Json.svc/";
+            service = new WebService(prefix, mail);
+            service.Start();
             Environment.SetEnvironmentVariable("MELBETOR_SERVICE_URL", prefix);
             new MELBETORApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer).OnCreate();
         }
@@ -64,6 +67,18 @@ namespace MELBETOR.Tests
             Tap(button);
             Assert.IsType(screen, Top);
             Top.Finish();
+        }
+
+        /// <summary>Does the steps while the service can't be reached; a new, empty one starts after.</summary>
+        protected static void WithoutService(Action steps)
+        {
+            service.Dispose();
+            try { steps(); }
+            finally
+            {
+                service = new WebService(prefix, mail);
+                service.Start();
+            }
         }
 
         protected static void OpenAccounts()
