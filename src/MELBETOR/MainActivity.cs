@@ -79,9 +79,7 @@ namespace MELBETOR
             btnnews.Click += Btnnews_Click;
 
             btnsettings = FindViewById<ImageButton>(Resource.Id.btnsettings);
-            // The settings button is wired to a handler named Btnmagazine_Click that opens the
-            // settings activity.
-            btnsettings.Click += Btnmagazine_Click;
+            btnsettings.Click += Btnsettings_Click;
 
             btnmenu = FindViewById<ImageButton>(Resource.Id.btnmenu);
             btnmenu.Click += Btnmenu_Click;
@@ -93,7 +91,7 @@ namespace MELBETOR
             StartActivity(intent);
         }
 
-        private void Btnmagazine_Click(object sender, System.EventArgs e)
+        private void Btnsettings_Click(object sender, System.EventArgs e)
         {
             Intent intent = new Intent(this, typeof(settings));
             StartActivity(intent);

@@ -37,15 +37,13 @@ namespace MELBETOR
 
             LoadWebPage(Constants.MagazineURL);
             btnmain = FindViewById<ImageButton>(Resource.Id.btnmain);
-            btnmain.Click += Btnmenu_Click;
+            btnmain.Click += Btnmain_Click;
 
             btnnews = FindViewById<ImageButton>(Resource.Id.btnnews);
             btnnews.Click += Btnnews_Click;
 
             btnmenu = FindViewById<ImageButton>(Resource.Id.btnmenu);
-            // The button named btnmenu opens the menu activity even though its handler is named
-            // Btnmagazine_Click.
-            btnmenu.Click += Btnmagazine_Click;
+            btnmenu.Click += Btnmenu_Click;
 
             btnphotoview = FindViewById<ImageButton>(Resource.Id.btnphotoview);
             btnphotoview.Click += Btnphotoview_Click;
@@ -68,7 +66,7 @@ namespace MELBETOR
 
 
 
-        private void Btnmagazine_Click(object sender, System.EventArgs e)
+        private void Btnmenu_Click(object sender, System.EventArgs e)
         {
             Intent intent = new Intent(this, typeof(menu));
             StartActivity(intent);
@@ -80,7 +78,7 @@ namespace MELBETOR
             StartActivity(intent);
         }
 
-        private void Btnmenu_Click(object sender, System.EventArgs e)
+        private void Btnmain_Click(object sender, System.EventArgs e)
         {
             Intent intent = new Intent(this, typeof(MainActivity));
             StartActivity(intent);

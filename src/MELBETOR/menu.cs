@@ -31,8 +31,7 @@ namespace MELBETOR
             LoadWebPage(Constants.MenuURL);
 
             btnmain = FindViewById<ImageButton>(Resource.Id.btnmain);
-            // The main button's handler is named Btnmenu_Click and opens MainActivity.
-            btnmain.Click += Btnmenu_Click;
+            btnmain.Click += Btnmain_Click;
 
             btnnews = FindViewById<ImageButton>(Resource.Id.btnnews);
             btnnews.Click += Btnnews_Click;
@@ -67,7 +66,7 @@ namespace MELBETOR
             StartActivity(intent);
         }
 
-        private void Btnmenu_Click(object sender, System.EventArgs e)
+        private void Btnmain_Click(object sender, System.EventArgs e)
         {
             Intent intent = new Intent(this, typeof(MainActivity));
             StartActivity(intent);

@@ -39,20 +39,19 @@ namespace MELBETOR
             GetNews();
 
             btnmain = FindViewById<ImageButton>(Resource.Id.btnmain);
-            btnmain.Click += Btnmenu_Click;
+            btnmain.Click += Btnmain_Click;
 
             btnsettings = FindViewById<ImageButton>(Resource.Id.btnsettings);
-            // The settings button opens the settings screen despite the handler name.
-            btnsettings.Click += Btnmagazine_Click;
+            btnsettings.Click += Btnsettings_Click;
         }
 
-        private void Btnmagazine_Click(object sender, EventArgs e)
+        private void Btnsettings_Click(object sender, EventArgs e)
         {
             Intent mIntent = new Intent(this, typeof(settings));
             StartActivity(mIntent);
         }
 
-        private void Btnmenu_Click(object sender, EventArgs e)
+        private void Btnmain_Click(object sender, EventArgs e)
         {
             Intent mIntent = new Intent(this, typeof(MainActivity));
             StartActivity(mIntent);
@@ -168,11 +167,11 @@ namespace MELBETOR
             Window.SetStatusBarColor(Color.ParseColor("#192337"));
 
             btnmain = FindViewById<ImageButton>(Resource.Id.btnmain);
-            btnmain.Click += Btnmenu_Click;
+            btnmain.Click += Btnmain_Click;
 
             btnnews = FindViewById<ImageButton>(Resource.Id.btnnews);
-            // The news button opens the news screen; Btnnews_Click is never attached here.
-            btnnews.Click += Btnphotoview_Click;
+            // The news button opens the news screen; Btnmagazine_Click is never attached here.
+            btnnews.Click += Btnnews_Click;
 
             tvAccounts = FindViewById<TextView>(Resource.Id.tvaccounts);
             tvAccounts.Click += TvAccounts_Click;
@@ -209,19 +208,19 @@ namespace MELBETOR
             StartActivity(mIntent);
         }
 
-        private void Btnphotoview_Click(object sender, EventArgs e)
+        private void Btnnews_Click(object sender, EventArgs e)
         {
             Intent mIntent = new Intent(this, typeof(news));
             StartActivity(mIntent);
         }
 
-        private void Btnnews_Click(object sender, EventArgs e)
+        private void Btnmagazine_Click(object sender, EventArgs e)
         {
             Intent mIntent = new Intent(this, typeof(magazine));
             StartActivity(mIntent);
         }
 
-        private void Btnmenu_Click(object sender, EventArgs e)
+        private void Btnmain_Click(object sender, EventArgs e)
         {
             Intent mIntent = new Intent(this, typeof(MainActivity));
             StartActivity(mIntent);
