@@ -50,7 +50,7 @@ namespace MELBETOR
         /// All three permissions are requested together at startup with request code 1; the result
         /// is not handled.
         /// </summary>
-        public static string[] PERMISSIONS_CONTACT = { Android.Manifest.Permission.Camera ,
+        public static string[] REQUIRED_PERMISSIONS = { Android.Manifest.Permission.Camera ,
                                                     Android.Manifest.Permission.ReadExternalStorage,
                                                     Android.Manifest.Permission.WriteExternalStorage
                                                 };
@@ -343,7 +343,7 @@ namespace MELBETOR
 
         public void EnablePermission()
         {
-            Android.Support.V4.App.ActivityCompat.RequestPermissions(this, PERMISSIONS_CONTACT, 1);
+            Android.Support.V4.App.ActivityCompat.RequestPermissions(this, REQUIRED_PERMISSIONS, 1);
         }
 
 

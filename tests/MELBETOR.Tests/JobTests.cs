@@ -19,7 +19,7 @@ namespace MELBETOR.Tests
             Assert.NotNull(MELBETORApplication.Current);
             Assert.IsType<MainActivity>(Top);
             Assert.Equal(Color.ParseColor("#192337").Argb, Top.Window.StatusBarColor.Argb);
-            Assert.Equal(MainActivity.PERMISSIONS_CONTACT, ActivityCompat.Asked);
+            Assert.Equal(MainActivity.REQUIRED_PERMISSIONS, ActivityCompat.Asked);
             var notifications = (NotificationManager)Top.GetSystemService(Context.NotificationService);
             Assert.Contains(notifications.Channels, c => c.Id == "MELBETOR_channel");
             var webView = View<WebView>(Resource.Id.webView);
