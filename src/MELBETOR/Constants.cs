@@ -26,9 +26,6 @@ namespace MELBETOR
         public const string LOGIN = "reg/login";
         public const string CHANGE_PWD = "reg/chngpwd";
         public const string DELETE_ACCOUNT = "reg/del";
-        /// <summary>
-        /// Must match the literal "contacts" passed from Contactus.
-        /// </summary>
         public const string CONTACT_US = "contacts";
         public const string TOPICS = "news";
         public const string SUBS_UNSUBS = "news/subs_unsubs";

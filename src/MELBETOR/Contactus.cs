@@ -76,7 +76,7 @@ namespace MELBETOR
             {
                 // GetJsonData returns an empty string on failure or a non-success status, so
                 // result stays empty and no toast is shown.
-                result = new Utilities().GetJsonData(szparam, "contacts");
+                result = new Utilities().GetJsonData(szparam, Constants.CONTACT_US);
             }
             catch (Exception ex)
             {

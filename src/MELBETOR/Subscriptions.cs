@@ -95,7 +95,7 @@ namespace MELBETOR
                 {
                     // A failed request leaves dbResult empty, so nothing further happens and the
                     // user gets no feedback.
-                    dbResult = new Utilities().GetJsonData(postData, "news/subs_unsubs");
+                    dbResult = new Utilities().GetJsonData(postData, Constants.SUBS_UNSUBS);
                 }
                 catch (Exception ex)
                 {
@@ -193,7 +193,7 @@ namespace MELBETOR
 
             try
             {
-                dbResult = new Utilities().GetJsonData(postData, "news");
+                dbResult = new Utilities().GetJsonData(postData, Constants.TOPICS);
             }
             catch (Exception ex)
             {

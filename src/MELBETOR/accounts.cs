@@ -140,7 +140,7 @@ namespace MELBETOR
             string json = string.Empty;
             try
             {
-                json = new Utilities().GetJsonData(Data2, "reg/verify");
+                json = new Utilities().GetJsonData(Data2, Constants.VERIFY);
             }
             catch (Exception ee)
             {
@@ -214,7 +214,7 @@ namespace MELBETOR
                 string json = string.Empty;
                 try
                 {
-                    json = new Utilities().GetJsonData(Data2, "reg/del");
+                    json = new Utilities().GetJsonData(Data2, Constants.DELETE_ACCOUNT);
                 }
                 catch (Exception ee)
                 {
@@ -305,7 +305,7 @@ namespace MELBETOR
             string json = string.Empty;
             try
             {
-                json = new Utilities().GetJsonData(Data2, "reg/chngpwd");
+                json = new Utilities().GetJsonData(Data2, Constants.CHANGE_PWD);
             }
             catch (Exception ee)
             {
@@ -418,7 +418,7 @@ namespace MELBETOR
             string json = string.Empty;
             try
             {
-                json = new Utilities().GetJsonData(Data2, "reg/login");
+                json = new Utilities().GetJsonData(Data2, Constants.LOGIN);
             }
             catch (Exception ee)
             {
@@ -601,9 +601,9 @@ namespace MELBETOR
             {
                 var userid = ap.getAccessKey("UID");
                 if (string.IsNullOrEmpty(userid))
-                    json = new Utilities().GetJsonData(Data1, "reg/add");
+                    json = new Utilities().GetJsonData(Data1, Constants.REGISTER);
                 else
-                    json = new Utilities().GetJsonData(Data1, "reg/upd");
+                    json = new Utilities().GetJsonData(Data1, Constants.REG_UPDATE);
             }
             catch (Exception ee)
             {
@@ -655,7 +655,7 @@ namespace MELBETOR
             string countryjson = string.Empty;
             try
             {
-                countryjson = new Utilities().GetJsonData(Data2, "country");
+                countryjson = new Utilities().GetJsonData(Data2, Constants.COUNTRY);
             }
             catch (Exception ee)
             {
@@ -715,7 +715,7 @@ namespace MELBETOR
             string json = string.Empty;
             try
             {
-                json = new Utilities().GetJsonData(Data2, "reg/fgtpwd");
+                json = new Utilities().GetJsonData(Data2, Constants.FORGOT_PASSWORD);
             }
             catch (Exception ee)
             {

@@ -75,7 +75,7 @@ namespace MELBETOR
             // no item click handler is attached.
             try
             {
-                oDictRtn = new Utilities().GetJsonData(jsonObject, "news/getflashnews");
+                oDictRtn = new Utilities().GetJsonData(jsonObject, Constants.NEWS_METHOD);
             }
             catch (Exception ex)
             {
