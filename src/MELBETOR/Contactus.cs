@@ -70,7 +70,7 @@ namespace MELBETOR
             contact.REMARKS = etRemarks.Text;
 
 
-            string szparam = Newtonsoft.Json.JsonConvert.SerializeObject((Object)contact);
+            string szparam = Newtonsoft.Json.JsonConvert.SerializeObject(contact);
             string result = string.Empty;
             try
             {
@@ -78,9 +78,8 @@ namespace MELBETOR
                 // result stays empty and no toast is shown.
                 result = new Utilities().GetJsonData(szparam, Constants.CONTACT_US);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string e1 = ex.Message;
             }
 
             if (!string.IsNullOrEmpty(result))

@@ -173,7 +173,7 @@ namespace MELBETOR
                     mUploadMessage.OnReceiveValue(null);
                     mUploadMessage = null;
                 }
-                else if ((int)resultCode == (int)Result.Ok)
+                else if (resultCode == Result.Ok)
                 {
 
                     Android.Net.Uri[] result = null;

@@ -94,7 +94,7 @@ namespace MELBETOR
                     progressDialog = null;
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
             }
 

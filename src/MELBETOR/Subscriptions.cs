@@ -97,9 +97,8 @@ namespace MELBETOR
                     // user gets no feedback.
                     dbResult = new Utilities().GetJsonData(postData, Constants.SUBS_UNSUBS);
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
-                    string err = ex.Message;
                 }
                 if (!string.IsNullOrEmpty(dbResult))
                 {
@@ -195,9 +194,8 @@ namespace MELBETOR
             {
                 dbResult = new Utilities().GetJsonData(postData, Constants.TOPICS);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string err = ex.Message;
             }
 
             if (!string.IsNullOrEmpty(dbResult))

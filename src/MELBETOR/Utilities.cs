@@ -13,10 +13,7 @@ namespace MELBETOR
         /// </summary>
         public string GetJsonData(string sParameter, string sMethodName)
         {
-            string sURLPath, sDefURLPath;
-
-            sDefURLPath = Constants.ServiceURL;
-            sURLPath = sDefURLPath + sMethodName;
+            string sURLPath = Constants.ServiceURL + sMethodName;
 
             HttpClient httpClient = new HttpClient();
             httpClient.Timeout = TimeSpan.FromMilliseconds(10000);
@@ -38,11 +35,9 @@ namespace MELBETOR
                 // .Result blocks the calling thread; when called from a click handler the UI is
                 // frozen for up to the timeout.
                 var response = postTask.Result;
-                string result = null;
                 if (response.IsSuccessStatusCode)
                 {
-                    result = response.Content.ReadAsStringAsync().Result;
-                    sReturn = result;
+                    sReturn = response.Content.ReadAsStringAsync().Result;
                     // Drops the first and last characters, for example "{\"RESULT1\":\"1\"}"
                     // becomes "\"RESULT1\":\"1\"". A body shorter than two characters throws, and
                     // the catch returns an empty string.
@@ -50,10 +45,9 @@ namespace MELBETOR
                 }
             }
 
-            catch(Exception ex)
+            catch (Exception)
             {
                 // Every failure ends here and the caller receives an empty string.
-                string eMessage = ex.Message;
             }
 
      

@@ -142,9 +142,8 @@ namespace MELBETOR
             {
                 json = new Utilities().GetJsonData(Data2, Constants.VERIFY);
             }
-            catch (Exception ee)
+            catch (Exception)
             {
-                string err = ee.Message;
             }
             if (!string.IsNullOrEmpty(json))
             {
@@ -216,9 +215,8 @@ namespace MELBETOR
                 {
                     json = new Utilities().GetJsonData(Data2, Constants.DELETE_ACCOUNT);
                 }
-                catch (Exception ee)
+                catch (Exception)
                 {
-                    string err = ee.Message;
                 }
                 if (!string.IsNullOrEmpty(json))
                 {
@@ -307,9 +305,8 @@ namespace MELBETOR
             {
                 json = new Utilities().GetJsonData(Data2, Constants.CHANGE_PWD);
             }
-            catch (Exception ee)
+            catch (Exception)
             {
-                string err = ee.Message;
             }
             if (!string.IsNullOrEmpty(json))
             {
@@ -420,9 +417,8 @@ namespace MELBETOR
             {
                 json = new Utilities().GetJsonData(Data2, Constants.LOGIN);
             }
-            catch (Exception ee)
+            catch (Exception)
             {
-                string err = ee.Message;
             }
             if (!string.IsNullOrEmpty(json))
             {
@@ -605,9 +601,8 @@ namespace MELBETOR
                 else
                     json = new Utilities().GetJsonData(Data1, Constants.REG_UPDATE);
             }
-            catch (Exception ee)
+            catch (Exception)
             {
-                string err = ee.Message;
             }
             if (!string.IsNullOrEmpty(json))
             {
@@ -657,9 +652,8 @@ namespace MELBETOR
             {
                 countryjson = new Utilities().GetJsonData(Data2, Constants.COUNTRY);
             }
-            catch (Exception ee)
+            catch (Exception)
             {
-                string err = ee.Message;
             }
             spinner = FindViewById<Spinner>(Resource.Id.spinner);
             if (!string.IsNullOrEmpty(countryjson))
@@ -717,9 +711,8 @@ namespace MELBETOR
             {
                 json = new Utilities().GetJsonData(Data2, Constants.FORGOT_PASSWORD);
             }
-            catch (Exception ee)
+            catch (Exception)
             {
-                string err = ee.Message;
             }
             if (!string.IsNullOrEmpty(json))
             {

@@ -77,9 +77,8 @@ namespace MELBETOR
             {
                 oDictRtn = new Utilities().GetJsonData(jsonObject, Constants.NEWS_METHOD);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var msg = ex.Message;
             }
             if (!string.IsNullOrEmpty(oDictRtn))
             {
